@@ -58,31 +58,31 @@ public class Experience : MonoBehaviour {
 				LvlUp();
 				// Rounds down after scaling, so 100 becomes 105, and 105 later becomes 115 at the
 				// 10% rate.
-				maxExp = Mathf.FloorToInt(maxExp * 1.05f);
+				maxExp = (int)(maxExp * 105L / 100);
 				skillPoints += 1;
 			}
-			if (curLvl < 29 && curLvl >= 10)
+			else if (curLvl < 29 && curLvl >= 10)
 			{
 				if (settings.enableSound){
 					levelUpSoundSource.audio.clip = levelUpSound;
 					levelUpSoundSource.audio.Play();
 				}
 				LvlUp();
-				maxExp = Mathf.FloorToInt(maxExp * 1.10f);
+				maxExp = (int)(maxExp * 110L / 100);
 				skillPoints += 2;
 			}
-			if (curLvl < 199 && curLvl >= 29)
+			else if (curLvl < 199 && curLvl >= 29)
 			{
 				if (settings.enableSound){
 					levelUpSoundSource.audio.clip = levelUpSound;
 					levelUpSoundSource.audio.Play();
 				}
 				LvlUp();
-				maxExp = Mathf.FloorToInt(maxExp * 1.15f);
+				maxExp = (int)(maxExp * 115L / 100);
 				skillPoints += 3;
 			}
 			// Level 199 to 200 is the last level-up. It grants 20 points and fills the bar.
-			if(curLvl == 199 && curLvl < 200)
+			else if(curLvl == 199 && curLvl < 200)
 			{
 				if (settings.enableSound){
 					levelUpSoundSource.audio.clip = levelUpSound;
@@ -109,6 +109,11 @@ public class Experience : MonoBehaviour {
 		Vector3 nexp = expBar.transform.localScale;		//copy the experiance bars current scale
 		nexp.x = experienceBarLength;					
 		expBar.transform.localScale = nexp;			//reapply the new scale for the bar
+		
+		CharPrefs.Current().SetInt("Current Level", curLvl);
+		CharPrefs.Current().SetInt("Current Experience", curExp);
+		CharPrefs.Current().SetInt("Max Experience", maxExp);
+		CharPrefs.Current().SetInt("Skill Points", skillPoints);
 	}
 	
 	public void LvlUp(){	

@@ -29,6 +29,10 @@ public class HiResScreenShots : MonoBehaviour {
 	}
 	
 	private void MakeScreenshot () {
+		// Widths above 1600 are never captured, so nothing is cloned and no sound plays.
+		if (resWidth > 1600) {
+			return;
+		}
 		photoCameraObj = GameObject.Instantiate(
 			mainCamera, 
 			mainCamera.transform.position, 
@@ -36,11 +40,7 @@ public class HiResScreenShots : MonoBehaviour {
 		) as GameObject;
 		photoCamera = photoCameraObj.GetComponent<Camera>();
 		
-		// Widths above 1600 are never captured, though the clone camera and the sound still
-		// happen.
-		if (resWidth <= 1600) {
-			StartCoroutine(ScreenshotEncode());
-		}
+		StartCoroutine(ScreenshotEncode());
 		if (settings.enableSound) {
 			takePictureSoundSourse.audio.Play();
 		}

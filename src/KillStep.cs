@@ -139,12 +139,12 @@ public class KillStep : Step
 		{
 			if (kill.total <= kill.completed)
 			{
-				string format = Language.Get("Kill_Incomplete", "Quests");
+				string format = Language.Get("Kill_Complete", "Quests");
 				builder.AppendFormat(format, Language.Get(kill.name), kill.completed, kill.total);
 			}
 			else
 			{
-				string format = Language.Get("Kill_Complete", "Quests");
+				string format = Language.Get("Kill_Incomplete", "Quests");
 				builder.AppendFormat(format, Language.Get(kill.name), kill.completed, kill.total);
 			}
 			builder.Append("\n");

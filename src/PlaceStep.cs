@@ -42,12 +42,12 @@ public class PlaceStep : Step
 		{
 			if (block.total <= block.completed)
 			{
-				string format = Language.Get("Place_Incomplete", "Quests");
+				string format = Language.Get("Place_Complete", "Quests");
 				builder.AppendFormat(format, Language.Get(block.name), block.completed, block.total);
 			}
 			else
 			{
-				string format = Language.Get("Place_Complete", "Quests");
+				string format = Language.Get("Place_Incomplete", "Quests");
 				builder.AppendFormat(format, Language.Get(block.name), block.completed, block.total);
 			}
 			builder.Append("\n");

@@ -54,7 +54,6 @@ public class QuestManager : MonoBehaviour
 				if (quest.step != null)
 				{
 					result.Add (quest);
-					quest.Begin ();
 				}
 			}
 		}
@@ -153,7 +152,7 @@ public class QuestManager : MonoBehaviour
 	
 	public void OnQuestAction2 ()
 	{
-		Step.Action action2 = quest.step.buttons [1];
+		Step.Action action2 = quest.step.buttons [quest.step.buttons.Length - 1];
 		OnAction (action2);
 	}
 	

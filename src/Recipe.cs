@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Mono.Xml;
 using Blocksters.Terrain.chunk;
 
 /// <summary>

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameSettings : MonoBehaviour
+{
+	public bool enableSound = true;
+}
