@@ -5,8 +5,7 @@ public class RecipeMatcher {
     public Dictionary<Recipe, Recipe> recipes = new Dictionary<Recipe, Recipe>();
     
     /// <summary>
-    /// The key lookup matches shape and items; then the matched recipe's quests and the counts must
-    /// also pass.
+    /// The key lookup matches shape and items; then the quests and the counts must also pass.
     /// </summary>
     public Recipe search (Recipe recipe) {
         Recipe r;

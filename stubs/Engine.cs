@@ -264,9 +264,8 @@ namespace UnityEngine
 		internal bool stopped;
 	}
 
-	public class YieldInstruction { }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForSeconds : YieldInstruction
+	public sealed class WaitForEndOfFrame { }
+	public sealed class WaitForSeconds
 	{
 		internal float seconds;
 		public WaitForSeconds(float seconds) { this.seconds = seconds; }
