@@ -36,6 +36,7 @@ public class RecipeBookList : MonoBehaviour {
         Debug.Log("Initializing book");
 
         ClearChildren();
+        this.checkedItem = 0;
 
         int y = 0;
         int x = 0;

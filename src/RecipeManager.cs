@@ -116,8 +116,8 @@ public class RecipeManager : MonoBehaviour
     /// </summary>
     private void AddRecipe (Recipe recipe)
     {
-        recipeList.Add(recipe);
         matcher.Add(recipe);
+        recipeList.Add(recipe);
 
         List<Recipe> categoryList;
         // An empty or missing category goes under "Other".

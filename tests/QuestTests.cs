@@ -66,7 +66,9 @@ public class QuestTests : SceneTest
 	{
 		Run("npc Builder");
 		Assert.Equal("Press Q to see your task. Place two stone blocks.", scene.questManager.QuestContent.text);
-		Run("button 1", "place Stone 0 0 0", "place Sand 1 0 0", "place Stone 2 0 0 1");
+		Run("button 1");
+		Assert.Equal("Place Stone: 0/2\n", scene.hints.text);
+		Run("place Stone 0 0 0", "place Sand 1 0 0", "place Stone 2 0 0 1");
 		Assert.Equal(1, ((PlaceStep)scene.builder.step).requiredBlock[0].completed);
 		Run("place Stone 3 0 0");
 		Assert.Equal("Stone: [00FF00]2/2", scene.notify.text);
