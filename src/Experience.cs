@@ -105,7 +105,7 @@ public class Experience : MonoBehaviour {
 		label.text = "Lvl " + curLvl;
 		
 		//Update the experiance bar start refering the scale
-		experienceBarLength = 400 * ((float)curExp / (float)maxExp);
+		experienceBarLength = 400 * ((float)curExp / maxExp);
 		Vector3 nexp = expBar.transform.localScale;		//copy the experiance bars current scale
 		nexp.x = experienceBarLength;					
 		expBar.transform.localScale = nexp;			//reapply the new scale for the bar

@@ -194,7 +194,7 @@ public class RecipeManager : MonoBehaviour
     /// added to the item's current colour, and no channel may go above 3. Example: one red dye on
     /// an item that already has r=2 gives r=3; another red dye is rejected.
     /// </summary>
-    private IRecipe matchSnow(Recipe recipe) {
+    private IRecipe matchDye(Recipe recipe) {
         byte r = 0;
         byte y = 0;
         byte b = 0;
@@ -254,7 +254,7 @@ public class RecipeManager : MonoBehaviour
     /// is not changed.
     /// </summary>
     public IRecipe search(Recipe recipe) {
-        IRecipe target = this.matchSnow(recipe);
+        IRecipe target = this.matchDye(recipe);
         if (target != null) {
             return target;
         }
